@@ -1,0 +1,32 @@
+using UnityEngine;
+using TMPro;
+
+public class WideExploreController : SkillEntity
+{
+    public WarningUIController warningUIPrefab;
+    public override void Start()
+    {
+        base.Start();
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+   
+    }
+    private void OnTriggerEnter2D(Collider2D collision)
+    {
+        if (!photonView.IsMine)
+            return;
+        if (collision.GetComponent<MothershipController>() && collision.GetComponent<MothershipController>().selfPlayer != selfPlayer)
+        {
+            var d = collision.transform.position - transform.position;
+            var u = Screen.height* 0.3f * Vector3.Normalize(d);
+            var v = new Vector3(Screen.width * 0.5f,Screen.height * 0.5f,0) + u;
+            Instantiate(warningUIPrefab, v, Quaternion.identity, selfPlayerController.selfInterface.transform).distanceText.text = ((int)d.magnitude).ToString()+"ly";
+            selfPlayerController.playerAnimator.SetBool("Is_foundTarget", true);
+            selfPlayerController.aiController.targetCharacter = collision.GetComponent<MothershipController>();
+            selfPlayerController.aiController.targetPosition = collision.transform.position;
+        }
+    }
+}
