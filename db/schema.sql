@@ -1,0 +1,13 @@
+-- Creates the `user` database and its `user` table (idempotent).
+CREATE DATABASE IF NOT EXISTS `user` CHARACTER SET utf8mb4;
+USE `user`;
+CREATE TABLE IF NOT EXISTS `user` (
+  id INT AUTO_INCREMENT PRIMARY KEY,
+  account VARCHAR(64) NOT NULL UNIQUE,
+  password VARCHAR(64) NOT NULL,
+  recentScore1 INT NOT NULL DEFAULT 0,
+  recentScore2 INT NOT NULL DEFAULT 0,
+  recentScore3 INT NOT NULL DEFAULT 0,
+  recentScore4 INT NOT NULL DEFAULT 0,
+  recentScore5 INT NOT NULL DEFAULT 0
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
