@@ -32,8 +32,9 @@ public class LobbySceneManager : MonoBehaviourPunCallbacks
             MySqlCommand sqlCommand = new MySqlCommand("select sum(recentScore1+recentScore2+recentScore3+recentScore4+recentScore5) as recentScore from user where account=@account", connection);
             sqlCommand.Parameters.AddWithValue("account", PhotonNetwork.LocalPlayer.NickName);
             MySqlDataReader reader = sqlCommand.ExecuteReader();
-            connection.Close();
             reader.Read();
+            score.text = reader["recentScore"].ToString();
+            connection.Close();
         }
         catch (MySqlException)
         {

@@ -30,7 +30,7 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (GameObject go in objects) Kill(go);
+            foreach (GameObject go in objects.ToList()) Kill(go);
             objects.Clear(); components.Clear(); nextFrame.Clear(); destroyQueue.Clear(); routines.Clear();
             Physics2D.pairs.Clear();
             pendingScene = SceneName = null;
