@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 
-public static class Prefabs
+public static partial class Prefabs
 {
     // Prefabs live under an inactive root kept across scenes, so they never run.
     static Transform root;
@@ -20,9 +20,10 @@ public static class Prefabs
         RoomButton.tag = "room";
         RoomButton.AddComponent<Button>();
         Add<TextMeshProUGUI>("Text", RoomButton.transform);
+        BuildRoom();
     }
 
-    static GameObject Prefab(string name)
+    public static GameObject Prefab(string name)
     {
         GameObject go = Go(name, root);
         Engine.Assets[name] = go;
@@ -37,6 +38,19 @@ public static class Prefabs
     }
 
     public static T Add<T>(string name, Transform parent) where T : Component => Go(name, parent, typeof(RectTransform), typeof(T)).GetComponent<T>();
+
+    public static GameObject Circle(GameObject go, float radius, bool trigger)
+    {
+        var collider = go.AddComponent<Collider2D>();
+        collider.radius = radius;
+        collider.isTrigger = trigger;
+        return go;
+    }
+
+    public static OnStateCallBack Callback(params string[] enterEvents)
+    {
+        return new OnStateCallBack { stateEnterEvent = enterEvents, stateUpdateEvent = new string[0], stateExitEvent = new string[0] };
+    }
 
     public static Button Button(string name, Transform parent, UnityEngine.Object target, string method, int? argument = null)
     {

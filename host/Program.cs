@@ -49,7 +49,7 @@ public static class Host
                 for (int i = 0; i < Math.Round(numbers[0] / Time.deltaTime); i++) Engine.Frame();
                 break;
             case "look":
-                foreach (GameObject go in Engine.Objects.Where(go => go.activeInHierarchy && (words.Length == 1 || go.name == words[1])))
+                foreach (GameObject go in Engine.Objects.Where(go => go.activeInHierarchy && (words.Length > 1 ? go.name == words[1] : go.transform.parent == null || go.GetComponent<SpriteRenderer>() || go.GetComponent<TMP_Text>()?.text.Length > 0)))
                 {
                     Vector3 p = go.transform.position;
                     Engine.Log(string.Format(CultureInfo.InvariantCulture, "{0} ({1:0.##}, {2:0.##}){3}", go.name, p.x, p.y, go.GetComponent<TMP_Text>() is TMP_Text t ? " " + t.text : ""));

@@ -41,5 +41,12 @@ public static class Scenes
 
     static void RoomScene()
     {
+        var manager = Prefabs.Go("GameSceneManager", null, typeof(GameSceneManager)).GetComponent<GameSceneManager>();
+        manager.startBoundary = Prefabs.Go("startBoundary", null);
+        manager.startBoundary.transform.position = new Vector3(-50, -50);
+        manager.endBoundary = Prefabs.Go("endBoundary", null);
+        manager.endBoundary.transform.position = new Vector3(50, 50);
+        manager.boundaryObject = Resources.Load<GameObject>("Boundary");
+        manager.planetSpawnDensity = 0.1f;
     }
 }

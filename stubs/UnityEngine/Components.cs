@@ -178,10 +178,12 @@ namespace UnityEngine
         }
     }
 
+    // After its length a state goes to exitTo (itself when none); while in it, the component of type enables is on.
     public class AnimatorState
     {
-        public string name;
+        public string name, exitTo;
         public float length;
+        public Type enables;
         public StateMachineBehaviour[] behaviours;
         public List<(string to, (string parameter, bool value)[] conditions)> transitions = new List<(string, (string, bool)[])>();
         public AnimatorState To(string to, params (string, bool)[] conditions) { transitions.Add((to, conditions)); return this; }
@@ -194,6 +196,7 @@ namespace UnityEngine
         HashSet<string> triggers = new HashSet<string>();
         AnimatorState state;
         float enteredAt;
+        int born = Engine.frame;
         string next;
 
         public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
@@ -205,7 +208,7 @@ namespace UnityEngine
 
         internal void Tick()
         {
-            if (runtimeAnimatorController == null) return;
+            if (runtimeAnimatorController == null || born == Engine.frame) return;
             List<AnimatorState> states = runtimeAnimatorController.states;
             AnimatorState target = states.FirstOrDefault(s => s.name == next) ?? (state == null ? states[0] : null);
             next = null;
@@ -219,17 +222,24 @@ namespace UnityEngine
                 }
                 else if (state.length > 0 && Time.time - enteredAt >= state.length - 0.001f)
                 {
-                    target = state;
+                    target = states.FirstOrDefault(s => s.name == state.exitTo) ?? state;
                 }
             }
             if (target != null)
             {
                 if (state != null) Each(b => b.OnStateExit(this, new AnimatorStateInfo(), 0));
+                Enable(false);
                 state = target;
                 enteredAt = Time.time;
+                Enable(true);
                 Each(b => b.OnStateEnter(this, new AnimatorStateInfo(), 0));
             }
             Each(b => b.OnStateUpdate(this, new AnimatorStateInfo(), 0));
+        }
+
+        void Enable(bool on)
+        {
+            if (state?.enables != null) ((Behaviour)GetComponent(state.enables)).enabled = on;
         }
 
         void Each(Action<StateMachineBehaviour> call)
