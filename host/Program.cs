@@ -56,8 +56,8 @@ public static class Host
                 }
                 break;
             default:
-                int n = numbers.Length % 2 == 0 ? 1 : (int)numbers[1];
-                Point(words[0], Find(words[1], n), numbers.Length >= 3 ? new Vector2(numbers[^2], numbers[^1]) : (Vector2?)null);
+                int extra = words.Length - 2;
+                Point(words[0], Find(words[1], extra % 2 == 1 ? (int)numbers[1] : 1), extra >= 2 ? new Vector2(numbers[^2], numbers[^1]) : (Vector2?)null);
                 break;
         }
     }

@@ -50,8 +50,8 @@ public static partial class Prefabs
         Planet<SolidPlanetController>("Planet");
         Planet<NeutronStarController>("NeutronStar");
         BuildSkills();
-        Player<MothershipController>("PlayerMothership", "Mothership");
-        Player<GatekeeperController>("PlayerGate", "Gate").cameraRange = 15;
+        Player<MothershipController>("PlayerMothership", "Mothership", shipCivilization);
+        Player<GatekeeperController>("PlayerGate", "Gate", gateCivilization).cameraRange = 15;
     }
 
     static void Planet<T>(string name) where T : PlanetController
@@ -99,7 +99,7 @@ public static partial class Prefabs
         return character;
     }
 
-    static T Player<T>(string prefabName, string characterName) where T : CharacterController
+    static T Player<T>(string prefabName, string characterName, Civilization civilization) where T : CharacterController
     {
         GameObject root = Prefab(prefabName);
         root.AddComponent<PhotonView>();
@@ -155,6 +155,8 @@ public static partial class Prefabs
         player.planetManagementPanelContent = Go("planetManagementPanelContent", management, typeof(RectTransform));
         player.planetManagementUnitPrefab = planetManagementUnit;
         player.skillPanelContent = Go("skillPanelContent", skills, typeof(RectTransform));
+        player.skillPanelContent.transform.localPosition = new Vector3(300, 900);
+        player.technologyPanelContent.transform.localPosition = new Vector3(300, 500);
         for (int i = 1; i <= 4; i++) Button("Panel" + i, ui, player, "OnClickPanelButton", i);
         player.restartButton = Button("restartButton", ui, player, "OnClickRestartButton").gameObject;
         player.resourceTableMetalCountText = Add<TextMeshProUGUI>("resourceTableMetalCountText", ui);

@@ -81,10 +81,15 @@ namespace UnityEngine
             List<Action> actions = nextFrame;
             nextFrame = new List<Action>();
             foreach (Action action in actions) Run(action);
-            foreach (MonoBehaviour b in Live<MonoBehaviour>().Where(b => !b.started && b.isActiveAndEnabled).ToList())
+            // What a Start creates gets its own Start in the same pass.
+            List<MonoBehaviour> starting;
+            while ((starting = Live<MonoBehaviour>().Where(b => !b.started && b.isActiveAndEnabled).ToList()).Count > 0)
             {
-                b.started = true;
-                Call(b, Method(b.GetType(), "Start"));
+                foreach (MonoBehaviour b in starting.Where(b => !b.started))
+                {
+                    b.started = true;
+                    Call(b, Method(b.GetType(), "Start"));
+                }
             }
             Physics2D.Step();
             foreach (MonoBehaviour b in Live<MonoBehaviour>().Where(b => b.started).ToList())
