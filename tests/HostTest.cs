@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MySql.Data.MySqlClient;
+using Photon.Pun;
 using UnityEngine;
 using Xunit;
 
@@ -42,6 +43,27 @@ public abstract class HostTest : IDisposable
             for (int i = 0; i < args.Length; i++) command.Parameters.AddWithValue("p" + i, args[i]);
             return command.ExecuteScalar();
         }
+    }
+
+    protected static PlayerController Me => PlayerController.playerPair[PhotonNetwork.LocalPlayer];
+    protected static PlayerController AI => PlayerController.playerPair["AIplayer:0"];
+    protected static CharacterController Ship => Me.selfCharacterController;
+    protected static PlanetController[] Planets => UnityEngine.Object.FindObjectsOfType<PlanetController>();
+
+    // Joins the test room and lets the match begin; the AI player is stopped unless a test wants it.
+    protected void Match(string join = "JoinTestAsMothership", bool ai = false)
+    {
+        Run("click " + join, "wait 5");
+        if (!ai && PlayerController.playerPair.ContainsKey("AIplayer:0")) AI.playerAnimator.enabled = false;
+    }
+
+    // Puts the ship on a free planet, as flying there would, and lets a frame run.
+    protected PlanetController Land(Func<PlanetController, bool> where = null)
+    {
+        PlanetController planet = Planets.First(p => p is SolidPlanetController && p.ownerPlayer.Equals("Local") && (where == null || where(p)));
+        Ship.transform.position = planet.transform.position;
+        Run("wait 0.04");
+        return planet;
     }
 
     // A fresh account registered and logged in, in LobbyScene.
