@@ -37,7 +37,7 @@ public static partial class Prefabs
         shadow.existTime = 1;
         Engine.Assets["WarpShadow"] = shadow.gameObject;
         Engine.Assets["PathfinderShip"] = Character<PathfinderShipController>("PathfinderShip", root, 1, false).gameObject;
-        var drone = Character<ScoutDroneController>("ScoutDrone", root, 0.5f, false);
+        var drone = Character<ScoutDroneController>("ScoutDrone", root, 2, false);
         drone.gameObject.AddComponent<Rigidbody2D>();
         drone.speed = 10;
         drone.warningUIPrefab = warningUI;

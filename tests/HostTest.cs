@@ -22,7 +22,8 @@ public abstract class HostTest : IDisposable
 
     public void Dispose()
     {
-        Assert.DoesNotContain(Lines, line => line.StartsWith("Exception"));
+        string exception = Lines.FirstOrDefault(line => line.StartsWith("Exception"));
+        if (exception != null) throw new Exception(exception);
     }
 
     protected void Run(params string[] commands)
