@@ -75,12 +75,10 @@ public static partial class Prefabs
         // The gate's tree: free exploring and attack skills from the start.
         GameObject gateTree = Tree("GateTechnologyTree");
         TechnologyTemplate gate = Tech(gateTree, "Gate", "Gate", "Lv1: gamma ray");
-        TechnologyTemplate shield = Tech(gateTree, "Shield", "Shield", "Lv1: railgun level +1");
+        Tech(gateTree, "Shield", "Shield", "Lv1: shield");
         Grant(gate, wideExplore, 0);
         Grant(gate, railgun, 0);
         Grant(gate, gammaRay, 1);
-        shield.preTechnologyList.Add(gate);
-        gate.postTechnologyList.Add(shield);
         gateCivilization = Civilization(gateTree);
     }
 

@@ -54,8 +54,12 @@ public abstract class HostTest : IDisposable
     // Joins the test room and lets the match begin; the AI player is stopped unless a test wants it.
     protected void Match(string join = "JoinTestAsMothership", bool ai = false)
     {
-        Run("click " + join, "wait 5");
-        if (!ai && PlayerController.playerPair.ContainsKey("AIplayer:0")) AI.playerAnimator.enabled = false;
+        if (join != null) Run("click " + join);
+        for (int i = 0; i < 250; i++)
+        {
+            Run("wait 0.02");
+            if (!ai && PlayerController.playerPair.ContainsKey("AIplayer:0")) AI.playerAnimator.enabled = false;
+        }
     }
 
     // Puts the ship on a free planet, as flying there would, and lets a frame run.

@@ -59,7 +59,7 @@ public class MatchTests : HostTest
         Assert.Equal(start.x + 10, Ship.transform.position.x, 1);
         Assert.True(Host.Find("movingGas").activeSelf);
         Run("move 0 0", "wait 0.1");
-        Assert.Empty(Engine.Objects.Where(go => go.name == "movingGas" && go.activeInHierarchy));
+        Assert.DoesNotContain(Engine.Objects, go => go.name == "movingGas" && go.activeInHierarchy);
 
         Run("down Joystick 200 300", "wait 1", "up Joystick");
         Assert.Equal(start.y + 5, Ship.transform.position.y, 1);
@@ -93,7 +93,7 @@ public class MatchTests : HostTest
         Ship.transform.position += new Vector3(0, 20);
         Run("wait 0.04");
         Assert.Null(Ship.closestPlanet);
-        Assert.Empty(Engine.Objects.Where(go => go.name == "Crosshair(Clone)"));
+        Assert.DoesNotContain(Engine.Objects, go => go.name == "Crosshair(Clone)");
     }
 
     [Fact]
