@@ -8,26 +8,16 @@ using UnityEngine;
 
 namespace ExitGames.Client.Photon
 {
-    public class Hashtable : Dictionary<object, object>
-    {
-        public new object this[object key]
-        {
-            get => TryGetValue(key, out object value) ? value : null;
-            set => base[key] = value;
-        }
-    }
+    public class Hashtable : Dictionary<object, object> { }
 }
 
 namespace Photon.Realtime
 {
     public class Player
     {
-        static int actors;
-        public int ActorNumber = ++actors;
         public string NickName = "";
         public bool IsLocal => this == Pun.PhotonNetwork.LocalPlayer;
         public bool IsMasterClient => Pun.PhotonNetwork.CurrentRoom?.Players.FirstOrDefault() == this;
-        public override string ToString() => "#" + ActorNumber + " '" + NickName + "'";
     }
 
     public class RoomInfo
@@ -48,7 +38,7 @@ namespace Photon.Realtime
 
 namespace Photon.Pun
 {
-    public enum RpcTarget { All, Others, MasterClient, AllBuffered }
+    public enum RpcTarget { All }
 
     [AttributeUsage(AttributeTargets.Method)] public class PunRPC : Attribute { }
 

@@ -264,7 +264,6 @@ namespace UnityEngine
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => !(o is null) && !o.dead;
-        public override string ToString() => name;
 
         public static void Destroy(Object o)
         {
@@ -310,7 +309,6 @@ namespace UnityEngine
             foreach (Type t in components.Where(t => t != null && t != typeof(RectTransform))) AddComponent(t);
         }
 
-        public GameObject gameObject => this;
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value)
@@ -393,11 +391,6 @@ namespace UnityEngine
     }
     public class Coroutine { }
     public class WaitForSeconds { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-
-    public static class Debug
-    {
-        public static void Log(object message) => Engine.Log(message);
-    }
 
     public static class Time
     {
