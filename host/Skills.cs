@@ -1,6 +1,5 @@
 // The civilizations with their technology trees, the skills and what they load, the planet building,
 // and the planet management and power bar prefabs.
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -49,8 +48,8 @@ public static partial class Prefabs
         var mining = Add<MiningUpgrade>("MiningUpgrade", root);
         mining.gameObject.AddComponent<Image>();
 
-        SkillTemplate warpDrive = Skill<WarpDrive>(SkillTemplate.SkillType.Moving, 5, "Warp drive: hold to charge, release to jump");
-        ((WarpDrive)warpDrive).jumpInterval = 5;
+        WarpDrive warpDrive = Skill<WarpDrive>(SkillTemplate.SkillType.Moving, 5, "Warp drive: hold to charge, release to jump");
+        warpDrive.jumpInterval = 5;
         SkillTemplate railgun = Skill<Railgun>(SkillTemplate.SkillType.Attack, 0, "Railgun: fires one bullet a level");
         SkillTemplate scoutDrone = Skill<ScoutDrone>(SkillTemplate.SkillType.Exploring, 10, "Scout drone: flies off and finds planets");
         SkillTemplate pathfinder = Skill<PathfinderShip>(SkillTemplate.SkillType.Unit, 20, "Pathfinder ship: take control of a pathfinder, again to come back");
@@ -95,7 +94,7 @@ public static partial class Prefabs
         return go.AddComponent<T>();
     }
 
-    static SkillTemplate Skill<T>(SkillTemplate.SkillType type, int metalCost, string description) where T : SkillTemplate
+    static T Skill<T>(SkillTemplate.SkillType type, int metalCost, string description) where T : SkillTemplate
     {
         var skill = Add<T>(typeof(T).Name, root);
         skill.skillType = type;
