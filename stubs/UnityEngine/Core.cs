@@ -124,7 +124,7 @@ namespace UnityEngine
 
         static void LoadNow(string scene)
         {
-            foreach (GameObject go in objects.Where(go => go.transform.root.gameObject.persistent == false && go.transform.parent == null).ToList()) Kill(go);
+            foreach (GameObject go in objects.Where(go => go.transform.parent == null && !go.persistent).ToList()) Kill(go);
             Physics2D.pairs.Clear();
             SceneName = scene;
             Output("Scene: " + scene);
