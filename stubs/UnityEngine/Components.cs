@@ -113,13 +113,15 @@ namespace UnityEngine
                 body.transform.position += (Vector3)(body.velocity * Time.deltaTime);
             }
             List<Collider2D> colliders = Engine.Live<Collider2D>().Where(c => c.isActiveAndEnabled).ToList();
+            Vector3[] centres = colliders.Select(c => c.transform.position).ToArray();
+            float[] radii = colliders.Select(Radius).ToArray();
             var touching = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
             {
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
-                    if (!Inside(a.transform, b.transform) && !Inside(b.transform, a.transform) && (a.transform.position - b.transform.position).magnitude <= Radius(a) + Radius(b))
+                    if ((centres[i] - centres[j]).magnitude <= radii[i] + radii[j] && !Inside(a.transform, b.transform) && !Inside(b.transform, a.transform))
                     {
                         touching.Add((a, b));
                     }
