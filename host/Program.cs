@@ -8,6 +8,7 @@ using UnityEngine.InputSystem;
 using UnityEngine.UI;
 using TMPro;
 using Photon.Pun;
+using Photon.Realtime;
 
 public static class Host
 {
@@ -29,10 +30,12 @@ public static class Host
         Engine.Frame();
     }
 
+    // A command comes in a later frame, as input does in Unity: after the Starts that are due.
     public static void Run(string line)
     {
         string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return;
+        Engine.Starts();
         float[] numbers = words.Skip(1).Select(w => float.TryParse(w, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : float.NaN).ToArray();
         switch (words[0])
         {
@@ -47,6 +50,9 @@ public static class Host
                 break;
             case "wait":
                 for (int i = 0; i < Math.Round(numbers[0] / Time.deltaTime); i++) Engine.Frame();
+                break;
+            case "room":
+                PhotonNetwork.AddRoom(words[1], words.Skip(2).Select(name => new Player { NickName = name }).ToArray());
                 break;
             case "look":
                 foreach (GameObject go in Engine.Objects.Where(go => go.activeInHierarchy && (words.Length > 1 ? go.name == words[1] : go.transform.parent == null || go.GetComponent<SpriteRenderer>() || go.GetComponent<TMP_Text>()?.text.Length > 0)))

@@ -42,8 +42,11 @@ public static partial class Prefabs
         drone.warningUIPrefab = warningUI;
         Engine.Assets["ScoutDrone"] = drone.gameObject;
 
-        Entity<GammaRayController>("GammaRay", 3, "GammaRayStart", 2).rayDamageInterval = 0.5f;
-        Entity<WideExploreController>("WideExploreCircle", 10, "WideExploreStart", 0.5f).warningUIPrefab = warningUI;
+        // The ray lies ahead along its aim: its circle sits one radius out on the attack direction's x.
+        GammaRayController gammaRayEntity = Entity<GammaRayController>("GammaRay", 1, "GammaRayStart", 2);
+        gammaRayEntity.rayDamageInterval = 0.5f;
+        gammaRayEntity.GetComponent<Collider2D>().offset = new Vector2(1, 0);
+        Entity<WideExploreController>("WideExploreCircle", 3, "WideExploreStart", 0.5f).warningUIPrefab = warningUI;
 
         var mining = Add<MiningUpgrade>("MiningUpgrade", root);
         mining.gameObject.AddComponent<Image>();

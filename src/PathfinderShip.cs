@@ -18,18 +18,14 @@ public class PathfinderShip : SkillTemplate
         //spawn Pathfinder
         if (rowCharacterController == null)
         {
-            if (selfPlayerController.metalCount >= metalCost)
-            {
-                selfPlayerController.metalCount -= metalCost;
-                GameObject spawnPathfinderPrefab = PhotonNetwork.Instantiate("PathfinderShip", selfPlayerController.selfCharacterController.transform.position, Quaternion.identity);
-                PathfinderShipController spawnPathfinderController = spawnPathfinderPrefab.GetComponent<PathfinderShipController>();
-                Tool.RpcUploadInfo(spawnPathfinderController.photonView, "RpcCharacterChange", "SelfPlayer", selfPlayerController.selfPlayer);
-                //出生 起始
-                rowPlayerCamera = selfPlayerController.clientCamera;
-                selfPlayerController.clientCamera = spawnPathfinderController.characterCamera;
-                rowCharacterController = selfPlayerController.selfCharacterController;
-                selfPlayerController.selfCharacterController = spawnPathfinderController;
-            }
+            GameObject spawnPathfinderPrefab = PhotonNetwork.Instantiate("PathfinderShip", selfPlayerController.selfCharacterController.transform.position, Quaternion.identity);
+            PathfinderShipController spawnPathfinderController = spawnPathfinderPrefab.GetComponent<PathfinderShipController>();
+            Tool.RpcUploadInfo(spawnPathfinderController.photonView, "RpcCharacterChange", "SelfPlayer", selfPlayerController.selfPlayer);
+            //出生 起始
+            rowPlayerCamera = selfPlayerController.clientCamera;
+            selfPlayerController.clientCamera = spawnPathfinderController.characterCamera;
+            rowCharacterController = selfPlayerController.selfCharacterController;
+            selfPlayerController.selfCharacterController = spawnPathfinderController;
         }
         else
         {

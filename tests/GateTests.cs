@@ -21,7 +21,7 @@ public class GateTests : HostTest
         string account = Login();
         Sql("update user set recentScore1=1, recentScore2=2, recentScore3=3, recentScore4=4, recentScore5=5 where account=@p0", account);
         Run("type inputRoomName " + account, "click CreateRoom");
-        Match(null);
+        Match(null, ai: false);
         OpenGate();
         var gate = (GatekeeperController)AI.selfCharacterController;
         Assert.True(gate.characterAnimator.GetBool("Is_open"));
@@ -38,7 +38,7 @@ public class GateTests : HostTest
         Assert.Equal(2, Lines.Count(l => l == "Scene: RoomScene"));
         Assert.Equal("20 1 2 3 4", Sql("select concat_ws(' ', recentScore1, recentScore2, recentScore3, recentScore4, recentScore5) from user where account=@p0", account));
 
-        Match(null);
+        Match(null, ai: false);
         OpenGate();
         Assert.True(AI.selfCharacterController.characterAnimator.GetBool("Is_open"));
         Ship.transform.position = new Vector3(3, 0);
@@ -49,7 +49,7 @@ public class GateTests : HostTest
     [Fact]
     public void AIGateIdlesThenAttacksWhatItFinds()
     {
-        Match(ai: true);
+        Match();
         Ship.transform.position = new Vector3(45, 45);
         Run("wait 0.1");
         Vector3 aim = AI.selfCharacterController.attackDirectionObject.transform.right;
@@ -60,7 +60,7 @@ public class GateTests : HostTest
         Assert.DoesNotContain(Object.FindObjectsOfType<BulletController>(), b => b.selfPlayer.Equals("AIplayer:0"));
         Assert.Empty(AI.selfTechnologyTree.developedTechnologyList);
 
-        Ship.transform.position = new Vector3(12, 0);
+        Ship.transform.position = new Vector3(10, 0);
         Run("wait 4");
         Assert.Same(Ship, AI.aiController.targetCharacter);
         Assert.True(Ship.hp < hp);

@@ -51,8 +51,8 @@ public abstract class HostTest : IDisposable
     protected static CharacterController Ship => Me.selfCharacterController;
     protected static PlanetController[] Planets => UnityEngine.Object.FindObjectsOfType<PlanetController>();
 
-    // Joins the test room and lets the match begin; the AI player is stopped unless a test wants it.
-    protected void Match(string join = "JoinTestAsMothership", bool ai = false)
+    // Joins the test room and lets the match begin; the AI player runs unless a test stops it.
+    protected void Match(string join = "JoinTestAsMothership", bool ai = true)
     {
         if (join != null) Run("click " + join);
         for (int i = 0; i < 250; i++)
@@ -71,10 +71,13 @@ public abstract class HostTest : IDisposable
         return planet;
     }
 
+    // A name no run has used.
+    protected static string NewAccount() => "u" + Guid.NewGuid().ToString("N").Substring(0, 12);
+
     // A fresh account registered and logged in, in LobbyScene.
     protected string Login()
     {
-        string account = "u" + Guid.NewGuid().ToString("N").Substring(0, 12);
+        string account = NewAccount();
         Run("type playerAccountInputField " + account, "type playerPasswordInputField pw", "click Register", "click Login", "wait 3");
         return account;
     }

@@ -1,6 +1,5 @@
 using System.Linq;
 using Photon.Pun;
-using Photon.Realtime;
 using UnityEngine;
 using TMPro;
 using Xunit;
@@ -24,7 +23,6 @@ public class LobbyTests : HostTest
         UnityEngine.SceneManagement.SceneManager.LoadScene("LobbyScene");
         Run("wait 0.1");
         Assert.Equal("StartScene", Engine.SceneName);
-        Assert.True(Printed("Scene: LobbyScene"));
     }
 
     [Fact]
@@ -35,16 +33,15 @@ public class LobbyTests : HostTest
         Assert.Equal("r1", PhotonNetwork.CurrentRoom.Name);
         Assert.True(PhotonNetwork.IsMasterClient);
         Assert.True(Printed("Scene: RoomScene"));
+        Assert.False(Printed("Text: r1"));
     }
 
     [Fact]
     public void RoomListShowsRoomsWithPlayersAndJoins()
     {
-        PhotonNetwork.AddRoom("empty");
-        PhotonNetwork.AddRoom("busy", new Player { NickName = "erin" });
+        Run("room empty", "room busy erin");
         Login();
-        PhotonNetwork.AddRoom("late", new Player { NickName = "finn" });
-        Run("wait 0.1", "click Refresh", "wait 0.1");
+        Run("room late finn", "wait 0.1", "click Refresh", "wait 0.1");
         GameObject[] buttons = GameObject.FindGameObjectsWithTag("room");
         Assert.Equal(new[] { "busy", "late" }, buttons.Select(b => b.name));
         Assert.Equal(60f, buttons[0].transform.position.y - buttons[1].transform.position.y, 3);

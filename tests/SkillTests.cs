@@ -166,11 +166,11 @@ public class SkillTests : HostTest
     {
         Match();
         CharacterController mothership = Ship;
-        Run("up Engineering", "wait 0.02");
+        Run("up Engineering");
         Slot("PathfinderShip", 3);
-        Me.metalCount = 50;
+        Me.metalCount = 20;
         Use(3, 1, 0);
-        Assert.Equal(10, Me.metalCount);
+        Assert.Equal(0, Me.metalCount);
         Assert.IsType<PathfinderShipController>(Ship);
         Assert.False(mothership.isControl);
         Assert.Same(Ship.characterCamera, Me.clientCamera);
@@ -188,12 +188,15 @@ public class SkillTests : HostTest
     [Fact]
     public void GammaRayDamagesOthersInIt()
     {
-        Match();
-        Run("up Engineering", "up Engineering", "up Engineering", "up Physics", "wait 0.02");
-        Ship.transform.position = new Vector3(3, 0);
+        Match(ai: false);
+        Run("up Engineering", "up Engineering", "up Engineering", "up Physics");
+        Ship.transform.position = new Vector3(2.5f, 0);
         float hp = Ship.hp;
         Slot("GammaRay", 1);
         Assert.Equal(1, Object.FindObjectsOfType<GammaRayController>().First(g => g.selfPlayer == (object)PhotonNetwork.LocalPlayer).damage);
+        Use(1, 1, 0);
+        Run("wait 2");
+        Assert.Equal(100, AI.selfCharacterController.hp);
         Use(1, -1, 0);
         Run("wait 0.1");
         Assert.Equal(99, AI.selfCharacterController.hp);
@@ -205,14 +208,14 @@ public class SkillTests : HostTest
     [Fact]
     public void WideExploreSpotsMothershipsForTheAI()
     {
-        Match(ai: true);
-        Ship.transform.position = new Vector3(20, 0);
+        Match();
+        Ship.transform.position = new Vector3(10, 0);
         Run("wait 4");
         WideExploreController circle = Object.FindObjectsOfType<WideExploreController>().Single();
         Assert.Equal(3.5f, circle.transform.localScale.x);
         Assert.Same(Ship, AI.aiController.targetCharacter);
-        Assert.Equal(new Vector3(20, 0), AI.aiController.targetPosition);
-        Assert.True(Printed("distanceText: 20ly"));
+        Assert.Equal(new Vector3(10, 0), AI.aiController.targetPosition);
+        Assert.True(Printed("distanceText: 10ly"));
     }
 
     [Fact]

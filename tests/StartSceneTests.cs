@@ -1,3 +1,4 @@
+using System.Linq;
 using Photon.Pun;
 using Xunit;
 
@@ -6,24 +7,23 @@ public class StartSceneTests : HostTest
     [Fact]
     public void RegisterAddsAccountWithZeroScores()
     {
-        Run("type playerAccountInputField alice", "type playerPasswordInputField pw");
-        Sql("delete from user where account='alice'");
-        Run("click Register");
-        Assert.True(Printed("actionTipsText: sucess to create account:alice"));
-        Assert.Equal(0L, System.Convert.ToInt64(Sql("select recentScore1+recentScore2+recentScore3+recentScore4+recentScore5 from user where account='alice'")));
+        string account = NewAccount();
+        Run("type playerAccountInputField " + account, "type playerPasswordInputField pw", "click Register");
+        Assert.True(Printed("actionTipsText: sucess to create account:" + account));
+        Assert.Equal(0L, System.Convert.ToInt64(Sql("select recentScore1+recentScore2+recentScore3+recentScore4+recentScore5 from user where account=@p0", account)));
     }
 
     [Fact]
     public void RegisterRefusesEmptyFieldsAndTakenAccount()
     {
-        Run("type playerAccountInputField bob", "click Register");
+        string account = NewAccount();
+        Run("type playerAccountInputField " + account, "click Register");
         Assert.True(Printed("actionTipsText: Account or password cannot be empty!"));
-        Assert.Null(Sql("select id from user where account='bob'"));
+        Assert.Null(Sql("select id from user where account=@p0", account));
 
         Run("type playerPasswordInputField pw", "click Register", "click Register");
-        Assert.Equal(1L, Sql("select count(*) from user where account='bob'"));
+        Assert.Equal(1L, Sql("select count(*) from user where account=@p0", account));
         Assert.True(Printed("actionTipsText: 無法連結資料庫!"));
-        Sql("delete from user where account='bob'");
     }
 
     [Fact]
@@ -39,10 +39,13 @@ public class StartSceneTests : HostTest
     public void LoginWithWrongPasswordStays()
     {
         string account = Login();
-        Host.Start();
-        Run("type playerAccountInputField " + account, "type playerPasswordInputField wrong", "click Login", "wait 3");
-        Assert.True(Printed("actionTipsText: Account or password is incorrect!"));
-        Assert.Equal("StartScene", UnityEngine.Engine.SceneName);
-        Assert.False(PhotonNetwork.IsConnected);
+        foreach (string password in new[] { "wrong", "PW" })
+        {
+            Host.Start();
+            Run("type playerAccountInputField " + account, "type playerPasswordInputField " + password, "click Login", "wait 3");
+            Assert.Equal("StartScene", UnityEngine.Engine.SceneName);
+            Assert.False(PhotonNetwork.IsConnected);
+        }
+        Assert.Equal(2, Lines.Count(line => line == "actionTipsText: Account or password is incorrect!"));
     }
 }

@@ -57,7 +57,6 @@ namespace Photon.Pun
 
     public class PhotonView : MonoBehaviour
     {
-        public int ViewID;
         public Player Owner;
         public bool IsMine => Owner == null ? PhotonNetwork.IsMasterClient : Owner.IsLocal;
 
@@ -79,18 +78,15 @@ namespace Photon.Pun
         public virtual void OnJoinedLobby() { }
         public virtual void OnJoinedRoom() { }
         public virtual void OnRoomListUpdate(List<RoomInfo> roomList) { }
-        public virtual void OnCreateRoomFailed(short returnCode, string message) { }
-        public virtual void OnJoinRoomFailed(short returnCode, string message) { }
     }
 
     public static class PhotonNetwork
     {
-        // The server's rooms; a test adds rooms with other players as other clients would.
+        // The server's rooms; the host's room command adds rooms with other players as other clients would.
         public static List<Room> Rooms = new List<Room>();
         public static Player LocalPlayer = new Player();
         public static Room CurrentRoom;
         public static bool IsConnected, InLobby;
-        static int views;
 
         public static Player[] PlayerList => CurrentRoom?.Players.ToArray() ?? new Player[0];
         public static bool IsMasterClient => LocalPlayer.IsMasterClient;
@@ -142,18 +138,19 @@ namespace Photon.Pun
             return room;
         }
 
-        public static void CreateRoom(string roomName, RoomOptions roomOptions = null, TypedLobby typedLobby = null)
+        // A name that is taken creates nothing; the client leaves the lobby before its room is listed.
+        public static void CreateRoom(string roomName)
         {
             if (string.IsNullOrEmpty(roomName)) roomName = Guid.NewGuid().ToString();
-            if (Rooms.Any(r => r.Name == roomName)) Callback(c => c.OnCreateRoomFailed(32766, "A game with the specified id already exist."));
-            else Join(AddRoom(roomName));
+            if (Rooms.Any(r => r.Name == roomName)) return;
+            InLobby = false;
+            Join(AddRoom(roomName));
         }
 
         public static void JoinRoom(string roomName)
         {
             Room room = Rooms.FirstOrDefault(r => r.Name == roomName);
-            if (room == null) Callback(c => c.OnJoinRoomFailed(32758, "Game does not exist"));
-            else Join(room);
+            if (room != null) Join(room);
         }
 
         public static void JoinOrCreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
@@ -173,14 +170,10 @@ namespace Photon.Pun
 
         public static void LoadLevel(string levelName) => UnityEngine.SceneManagement.SceneManager.LoadScene(levelName);
 
-        public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group = 0, object[] data = null)
+        public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group = 0)
         {
             GameObject go = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(prefabName), position, rotation);
-            foreach (PhotonView view in go.GetComponentsInChildren<PhotonView>(true))
-            {
-                view.Owner = LocalPlayer;
-                view.ViewID = ++views;
-            }
+            foreach (PhotonView view in go.GetComponentsInChildren<PhotonView>(true)) view.Owner = LocalPlayer;
             return go;
         }
 

@@ -14,7 +14,6 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
 
         public Transform parent { get => m_parent; set => SetParent(value); }
-        public Transform root => m_parent == null ? this : m_parent.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public Vector3 lossyScale => m_parent == null ? localScale : Vector3.Scale(m_parent.lossyScale, localScale);
@@ -85,21 +84,20 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float mass = 1;
-        public void AddForce(Vector2 force) => velocity += force * Time.deltaTime / mass;
+        public void AddForce(Vector2 force) => velocity += force * Time.deltaTime;
     }
 
-    // A circle of radius × scale; a trigger or not.
+    // A circle of radius × scale around its offset, which turns and scales with its object; a trigger or not.
     public class Collider2D : Behaviour
     {
         public float radius = 0.5f;
+        public Vector2 offset;
         public bool isTrigger;
     }
 
     public class Collision2D
     {
         public GameObject gameObject;
-        public Collider2D collider;
     }
 
     internal static class Physics2D
@@ -113,7 +111,7 @@ namespace UnityEngine
                 body.transform.position += (Vector3)(body.velocity * Time.deltaTime);
             }
             List<Collider2D> colliders = Engine.Live<Collider2D>().Where(c => c.isActiveAndEnabled).ToList();
-            Vector3[] centres = colliders.Select(c => c.transform.position).ToArray();
+            Vector3[] centres = colliders.Select(c => c.transform.TransformPoint(c.offset)).ToArray();
             float[] radii = colliders.Select(Radius).ToArray();
             var touching = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
@@ -137,7 +135,7 @@ namespace UnityEngine
                 }
                 else if (enter)
                 {
-                    Both(a, b, "OnCollisionEnter2D", c => new Collision2D { gameObject = c.gameObject, collider = c });
+                    Both(a, b, "OnCollisionEnter2D", c => new Collision2D { gameObject = c.gameObject });
                 }
             }
             foreach (var (a, b) in pairs.Where(p => !touching.Contains(p) && (p.a.isTrigger || p.b.isTrigger)))

@@ -69,6 +69,20 @@ namespace UnityEngine
             if (method != null) Run(() => method.Invoke(target, method.GetParameters().Length == 0 ? null : args));
         }
 
+        // The Starts that are due; what a Start creates gets its own Start in the same pass.
+        public static void Starts()
+        {
+            List<MonoBehaviour> starting;
+            while ((starting = Live<MonoBehaviour>().Where(b => !b.started && b.isActiveAndEnabled).ToList()).Count > 0)
+            {
+                foreach (MonoBehaviour b in starting.Where(b => !b.started))
+                {
+                    b.started = true;
+                    Call(b, Method(b.GetType(), "Start"));
+                }
+            }
+        }
+
         public static void Frame()
         {
             frame++;
@@ -81,16 +95,7 @@ namespace UnityEngine
             List<Action> actions = nextFrame;
             nextFrame = new List<Action>();
             foreach (Action action in actions) Run(action);
-            // What a Start creates gets its own Start in the same pass.
-            List<MonoBehaviour> starting;
-            while ((starting = Live<MonoBehaviour>().Where(b => !b.started && b.isActiveAndEnabled).ToList()).Count > 0)
-            {
-                foreach (MonoBehaviour b in starting.Where(b => !b.started))
-                {
-                    b.started = true;
-                    Call(b, Method(b.GetType(), "Start"));
-                }
-            }
+            Starts();
             Physics2D.Step();
             foreach (MonoBehaviour b in Live<MonoBehaviour>().Where(b => b.started).ToList())
             {
@@ -357,7 +362,7 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+        public string tag => gameObject.tag;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => gameObject.GetComponent(type);
