@@ -1,6 +1,5 @@
 using System.Data;
 using Photon.Pun;
-using Photon.Realtime;
 using UnityEngine;
 using Xunit;
 
@@ -17,7 +16,7 @@ public class PublicCallTests : HostTest
         Assert.Equal(2, hash["b"]);
         Assert.Equal(2, hash.Count);
 
-        PhotonNetwork.AddRoom("room", new Player { NickName = "carol" });
+        Run("room room carol");
         PhotonNetwork.JoinRoom("room");
         Assert.Equal("carol", " carol ".GetPlayerByName().NickName);
         Assert.Null("dave".GetPlayerByName());
