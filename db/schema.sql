@@ -13,3 +13,5 @@ CREATE TABLE IF NOT EXISTS `user` (
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 -- A table made before passwords were matched exactly (case and all) gets the binary collation too.
 ALTER TABLE `user` MODIFY password VARCHAR(64) COLLATE utf8mb4_bin NOT NULL;
+-- Passwords are kept as SHA-256 of account + password (StartSceneManager.HashPassword); a row still in plain text is hashed once.
+UPDATE `user` SET password = SHA2(CONCAT(account, password), 256) WHERE password NOT REGEXP '^[0-9a-f]{64}$';

@@ -46,7 +46,7 @@ public class BulletController : MonoBehaviourPunCallbacks
         if (collision.gameObject.tag == "Character" && collision.gameObject.GetComponent<CharacterController>().selfPlayer != selfPlayer)
         {
             Tool.RpcUploadInfo(collision.gameObject.GetComponent<CharacterController>().photonView, "RpcCharacterChange", "Hp", collision.gameObject.GetComponent<CharacterController>().hp - damage);
-            Destroy(this.gameObject);
+            PhotonNetwork.Destroy(this.gameObject);
         }
     }
     public void OnTriggerEnter2D(Collider2D collision)
@@ -68,7 +68,7 @@ public class BulletController : MonoBehaviourPunCallbacks
         }
         else
         {
-            selfPlayer = (Photon.Realtime.Player)stream.ReceiveNext();
+            selfPlayer = stream.ReceiveNext();
         }
     }
     IEnumerator DestroyDelay(float time)

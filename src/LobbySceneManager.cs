@@ -38,7 +38,7 @@ public class LobbySceneManager : MonoBehaviourPunCallbacks
         }
         catch (MySqlException)
         {
-
+            score.text = "無法連結資料庫!";
         }
 
 

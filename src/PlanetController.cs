@@ -18,7 +18,7 @@ public class PlanetController : MonoBehaviourPunCallbacks, IPunObservable
     public Dictionary<object, float> ownerPowerNumber = new Dictionary<object, float>();
     public Dictionary<object, float> ownerLeftArmy = new Dictionary<object, float>();
     public Dictionary<object, int> ownerBreakdownSpeed = new Dictionary<object, int>();
-    public object ownerPlayer;
+    public object ownerPlayer = "Local";
     public PlayerController selfPlayerController;
     public List<PlanetBuildingTemplate> planetBuildingList = new List<PlanetBuildingTemplate>();
     public TextMeshPro controllerNameText;
@@ -70,7 +70,7 @@ public class PlanetController : MonoBehaviourPunCallbacks, IPunObservable
                     maxPower = pairPower.Value;
                 }
             }
-            object maxPowerOwner = (ownerPowerNumber[powerfulOwner] >= sumPower / 2) ? powerfulOwner : null;
+            object maxPowerOwner = (powerfulOwner != null && ownerPowerNumber[powerfulOwner] >= sumPower / 2) ? powerfulOwner : "Local";
             if (ownerPlayer != maxPowerOwner) { ownerPlayer = maxPowerOwner; }
         }
 
@@ -256,7 +256,7 @@ public class PlanetController : MonoBehaviourPunCallbacks, IPunObservable
             hp = (int)stream.ReceiveNext();
             hpMax = (int)stream.ReceiveNext();
             ownerBreakdownSpeed = (Dictionary<object, int>)stream.ReceiveNext();
-            if (selfPlayerController != PlayerController.playerPair[ownerPlayer])
+            if (!ownerPlayer.Equals("Local") && selfPlayerController != PlayerController.playerPair[ownerPlayer])
             {
                 selfPlayerController = PlayerController.playerPair[ownerPlayer];
             }

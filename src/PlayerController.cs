@@ -287,7 +287,7 @@ public class PlayerController : MonoBehaviourPunCallbacks, IPunObservable
                             powerRatioBarInstance.owner = player;
                             powerRatioBarInstance.name = player.NickName;
 
-                            planetPowerPercentText.text += string.Format("<color=#{0}>{1}({2}%)</color>", ColorUtility.ToHtmlStringRGB(color), player.NickName, (int)(pair.Value / powerSum * 100f));
+                            planetPowerPercentText.text += string.Format("<color=#{0}>{1}({2}%)</color>", ColorUtility.ToHtmlStringRGB(color), player.NickName, powerSum > 0 ? (int)(pair.Value / powerSum * 100f) : 100);
                         }
                         else
                         {

@@ -41,7 +41,7 @@ public class StartSceneManager : MonoBehaviourPunCallbacks
             MySqlCommand mysqlcmd = new MySqlCommand("select*from user where account=@account and password=@password", mysql);
             //訊息放在資料庫中要用到parameter
             mysqlcmd.Parameters.AddWithValue("account", playerAccountInputField.text);
-            mysqlcmd.Parameters.AddWithValue("password", playerPasswordInputField.text);
+            mysqlcmd.Parameters.AddWithValue("password", HashPassword(playerAccountInputField.text, playerPasswordInputField.text));
             MySqlDataReader dr = mysqlcmd.ExecuteReader();
             if (dr.Read())
             {
@@ -68,11 +68,11 @@ public class StartSceneManager : MonoBehaviourPunCallbacks
         }
         try
         {
-            MySqlConnection mysql = Tool.CreateMysqlConnection();
+            using MySqlConnection mysql = Tool.CreateMysqlConnection();
             mysql.Open();
             MySqlCommand mysqlcmd = new MySqlCommand("insert into user set account=@account, password=@password, recentScore1=0,recentScore2=0,recentScore3=0,recentScore4=0,recentScore5=0", mysql);
             mysqlcmd.Parameters.AddWithValue("account", playerAccountInputField.text);
-            mysqlcmd.Parameters.AddWithValue("password", playerPasswordInputField.text);
+            mysqlcmd.Parameters.AddWithValue("password", HashPassword(playerAccountInputField.text, playerPasswordInputField.text));
             mysqlcmd.ExecuteNonQuery();
             actionTipsText.text = "sucess to create account:" + playerAccountInputField.text;
             mysql.Close();
@@ -83,6 +83,12 @@ public class StartSceneManager : MonoBehaviourPunCallbacks
         }
        
 
+    }
+    static string HashPassword(string account, string password)
+    {
+        //資料庫只存密碼的雜湊(以帳號加鹽), 同 db/schema.sql 的 SHA2(CONCAT(account, password), 256)
+        byte[] hash = System.Security.Cryptography.SHA256.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes(account + password));
+        return System.BitConverter.ToString(hash).Replace("-", "").ToLower();
     }
     public void OnClickJoinTestAsMothership()
     {

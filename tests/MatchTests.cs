@@ -122,6 +122,12 @@ public class MatchTests : HostTest
         Run("wait 1");
         Assert.Same(PhotonNetwork.LocalPlayer, planet.ownerPlayer);
         Assert.Equal(PhotonNetwork.LocalPlayer.NickName, planet.controllerNameText.text);
+        planet.ownerPowerNumber["AIplayer:0"] = 50;
+        Run("wait 1");
+        Assert.Equal("Local", planet.ownerPlayer);
+        planet.ownerPowerNumber.Clear();
+        Run("wait 1");
+        Assert.Equal("Local", planet.ownerPlayer);
     }
 
     [Fact]

@@ -11,6 +11,7 @@ public class StartSceneTests : HostTest
         Run("type playerAccountInputField " + account, "type playerPasswordInputField pw", "click Register");
         Assert.True(Printed("actionTipsText: sucess to create account:" + account));
         Assert.Equal(0L, System.Convert.ToInt64(Sql("select recentScore1+recentScore2+recentScore3+recentScore4+recentScore5 from user where account=@p0", account)));
+        Assert.Matches("^[0-9a-f]{64}$", (string)Sql("select password from user where account=@p0", account));
     }
 
     [Fact]
