@@ -36,8 +36,8 @@ public class AIController : MonoBehaviourPunCallbacks
         // 發射星球砲台
         if (selfPlayerController.selfTechnologyTree.undevelopedTechnologyList.Count > 0)
         {
-            int index1 = Random.Range(0, selfPlayerController.selfTechnologyTree.undevelopedTechnologyList.Count);
-            selfPlayerController.selfTechnologyTree.undevelopedTechnologyList[index1].OnPointerUp(null);
+            int technologyIndex = Random.Range(0, selfPlayerController.selfTechnologyTree.undevelopedTechnologyList.Count);
+            selfPlayerController.selfTechnologyTree.undevelopedTechnologyList[technologyIndex].OnPointerUp(null);
         }
         selfPlayerController.playerAnimator.SetBool("Is_foundTarget", false);
     }

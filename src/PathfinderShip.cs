@@ -7,8 +7,8 @@ using UnityEngine.EventSystems;
 
 public class PathfinderShip : SkillTemplate
 {
-    public Camera rowPlayerCamera;
-    public CharacterController rowCharacterController;
+    public Camera originalPlayerCamera;
+    public CharacterController originalCharacterController;
     public Vector3 arrivedPosition;
 
     public override void UseSkill()
@@ -16,24 +16,24 @@ public class PathfinderShip : SkillTemplate
         selfPlayerController.clientCamera.enabled = false;
         selfPlayerController.selfCharacterController.isControl = false;
         //spawn Pathfinder
-        if (rowCharacterController == null)
+        if (originalCharacterController == null)
         {
             GameObject spawnPathfinderPrefab = PhotonNetwork.Instantiate("PathfinderShip", selfPlayerController.selfCharacterController.transform.position, Quaternion.identity);
             PathfinderShipController spawnPathfinderController = spawnPathfinderPrefab.GetComponent<PathfinderShipController>();
             Tool.RpcUploadInfo(spawnPathfinderController.photonView, "RpcCharacterChange", "SelfPlayer", selfPlayerController.selfPlayer);
             //出生 起始
-            rowPlayerCamera = selfPlayerController.clientCamera;
+            originalPlayerCamera = selfPlayerController.clientCamera;
             selfPlayerController.clientCamera = spawnPathfinderController.characterCamera;
-            rowCharacterController = selfPlayerController.selfCharacterController;
+            originalCharacterController = selfPlayerController.selfCharacterController;
             selfPlayerController.selfCharacterController = spawnPathfinderController;
         }
         else
         {
             PhotonNetwork.Destroy(selfPlayerController.selfCharacterController.gameObject);
-            selfPlayerController.clientCamera = rowPlayerCamera;
-            rowPlayerCamera = null;
-            selfPlayerController.selfCharacterController = rowCharacterController;
-            rowCharacterController = null;
+            selfPlayerController.clientCamera = originalPlayerCamera;
+            originalPlayerCamera = null;
+            selfPlayerController.selfCharacterController = originalCharacterController;
+            originalCharacterController = null;
         }
         selfPlayerController.clientCamera.enabled = true;
         selfPlayerController.selfCharacterController.isControl = true;

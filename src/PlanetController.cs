@@ -145,11 +145,11 @@ public class PlanetController : MonoBehaviourPunCallbacks, IPunObservable
         if (!photonView.IsMine) { return; }
         if (defendTarget != null)
         {
-            Vector3 defendDirectioin = defendTarget.transform.position - transform.position;
-            Vector3 spawnDirectioin = transform.position + defendDirectioin.normalized;
-            GameObject attackbullet = PhotonNetwork.Instantiate("Bullet", spawnDirectioin, Quaternion.identity);
+            Vector3 defendDirection = defendTarget.transform.position - transform.position;
+            Vector3 spawnPosition = transform.position + defendDirection.normalized;
+            GameObject attackbullet = PhotonNetwork.Instantiate("Bullet", spawnPosition, Quaternion.identity);
             BulletController bulletController = attackbullet.GetComponent<BulletController>();
-            bulletController.attackVector = Vector3.Normalize(defendDirectioin);
+            bulletController.attackVector = Vector3.Normalize(defendDirection);
             if (ownerPlayer != null) { bulletController.selfPlayer = ownerPlayer; }
         }
     }

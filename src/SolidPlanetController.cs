@@ -31,9 +31,9 @@ public class SolidPlanetController : PlanetController
             {
                 if (ownerLeftArmy[item] > 0)
                 {
-                    float b = Mathf.Clamp(1 + (ownerLeftArmy[item] / defendArmy - 1) * 0.3f, 0, 100);
-                    defendArmy = (int)Mathf.Clamp(defendArmy - UnityEngine.Random.Range(5f, 10f) * b, 0, 100000);
-                    ownerLeftArmy[item] = Mathf.Clamp(ownerLeftArmy[item] - UnityEngine.Random.Range(5f, 10f) / b, 0, 100000);
+                    float attackAdvantage = Mathf.Clamp(1 + (ownerLeftArmy[item] / defendArmy - 1) * 0.3f, 0, 100);
+                    defendArmy = (int)Mathf.Clamp(defendArmy - UnityEngine.Random.Range(5f, 10f) * attackAdvantage, 0, 100000);
+                    ownerLeftArmy[item] = Mathf.Clamp(ownerLeftArmy[item] - UnityEngine.Random.Range(5f, 10f) / attackAdvantage, 0, 100000);
                     if (defendArmy <= 0)
                     {
                         planetAnimator.SetBool("BreakdownMode", true);

@@ -61,30 +61,30 @@ public class TechnologyTemplate : MonoBehaviour,IPointerDownHandler, IPointerUpH
         {
             if(item.requiredTechnologyLevelList[0] == level)
             {
-                Vector3 v = Vector3.zero;
+                Vector3 offset = Vector3.zero;
                 var skill = Instantiate(item.getSkill, selfTechnologyTree.selfPlayerController.skillPanelContent.transform);
                 item.getSkill = skill;
                 skill.selfPlayerController = selfTechnologyTree.selfPlayerController;
                 switch (item.getSkill.skillType)
                 {
                     case SkillTemplate.SkillType.Moving:
-                        v = new Vector3(selfTechnologyTree.movingTypeSkillList.Count * 200, 0, 0);
+                        offset = new Vector3(selfTechnologyTree.movingTypeSkillList.Count * 200, 0, 0);
                         selfTechnologyTree.movingTypeSkillList.Add(skill);
                         break;
                     case SkillTemplate.SkillType.Exploring:
-                        v = new Vector3(selfTechnologyTree.exploringTypeSkillList.Count * 200, -200, 0);
+                        offset = new Vector3(selfTechnologyTree.exploringTypeSkillList.Count * 200, -200, 0);
                         selfTechnologyTree.exploringTypeSkillList.Add(skill);
                         break;
                     case SkillTemplate.SkillType.Attack:
-                        v = new Vector3(selfTechnologyTree.attackTypeSkillList.Count * 200, -400, 0);
+                        offset = new Vector3(selfTechnologyTree.attackTypeSkillList.Count * 200, -400, 0);
                         selfTechnologyTree.attackTypeSkillList.Add(skill);
                         break;
                     case SkillTemplate.SkillType.Unit:
-                        v = new Vector3(selfTechnologyTree.unitTypeSkillList.Count * 200, -600, 0);
+                        offset = new Vector3(selfTechnologyTree.unitTypeSkillList.Count * 200, -600, 0);
                         selfTechnologyTree.unitTypeSkillList.Add(skill);
                         break;
                 }
-                skill.transform.localPosition += v;
+                skill.transform.localPosition += offset;
             }
             else if(item.requiredTechnologyLevelList.Contains(level))
             {
@@ -96,8 +96,8 @@ public class TechnologyTemplate : MonoBehaviour,IPointerDownHandler, IPointerUpH
             if (item.requiredTechnologyLevelList[0] == level)
             {
                 selfTechnologyTree.planetBuildingList.Add(Instantiate(item.getPlanetBuilding, selfTechnologyTree.selfPlayerController.planetManagementPanel.transform));
-                Vector3 v = new Vector3((selfTechnologyTree.planetBuildingList.Count-1) * 200, 0, 0);
-                selfTechnologyTree.planetBuildingList[selfTechnologyTree.planetBuildingList.Count - 1].transform.localPosition += v;
+                Vector3 offset = new Vector3((selfTechnologyTree.planetBuildingList.Count-1) * 200, 0, 0);
+                selfTechnologyTree.planetBuildingList[selfTechnologyTree.planetBuildingList.Count - 1].transform.localPosition += offset;
             }
             else if (item.requiredTechnologyLevelList.Contains(level))
             {
@@ -132,7 +132,7 @@ public class TechnologyTemplate : MonoBehaviour,IPointerDownHandler, IPointerUpH
     public void OnPointerEnter(PointerEventData eventData)
     {
         selfTechnologyTree.selfPlayerController.descriptionFrame.SetActive(true);
-        string s = descriptionStringList[0];
+        string description = descriptionStringList[0];
         for (int i = 1; i < descriptionStringList.Count; i++)
         {
             string color = "";
@@ -148,9 +148,9 @@ public class TechnologyTemplate : MonoBehaviour,IPointerDownHandler, IPointerUpH
             {
                 color = ColorUtility.ToHtmlStringRGB(Color.red);
             }
-            s += "\n<color=#" + color + ">" + descriptionStringList[i] + "</color>";
+            description += "\n<color=#" + color + ">" + descriptionStringList[i] + "</color>";
         }
-        selfTechnologyTree.selfPlayerController.descriptionFrame.GetComponentInChildren<TextMeshProUGUI>().text = s;
+        selfTechnologyTree.selfPlayerController.descriptionFrame.GetComponentInChildren<TextMeshProUGUI>().text = description;
 
         isPointerStay = true;
     }

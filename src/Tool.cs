@@ -63,9 +63,9 @@ public class Tool
     }
     public static void CanvasSortOrderExchange(GameObject objectA,GameObject objectB)
     {
-        int a = objectA.GetComponent<Canvas>().sortingOrder;
+        int sortingOrderA = objectA.GetComponent<Canvas>().sortingOrder;
         objectA.GetComponent<Canvas>().sortingOrder = objectB.GetComponent<Canvas>().sortingOrder;
-        objectB.GetComponent<Canvas>().sortingOrder = a;
+        objectB.GetComponent<Canvas>().sortingOrder = sortingOrderA;
 
     }
 }

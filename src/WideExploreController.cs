@@ -20,10 +20,10 @@ public class WideExploreController : SkillEntity
             return;
         if (collision.GetComponent<MothershipController>() && collision.GetComponent<MothershipController>().selfPlayer != selfPlayer)
         {
-            var d = collision.transform.position - transform.position;
-            var u = Screen.height* 0.3f * Vector3.Normalize(d);
-            var v = new Vector3(Screen.width * 0.5f,Screen.height * 0.5f,0) + u;
-            Instantiate(warningUIPrefab, v, Quaternion.identity, selfPlayerController.selfInterface.transform).distanceText.text = ((int)d.magnitude).ToString()+"ly";
+            var distanceVector = collision.transform.position - transform.position;
+            var offset = Screen.height* 0.3f * Vector3.Normalize(distanceVector);
+            var instancePosition = new Vector3(Screen.width * 0.5f,Screen.height * 0.5f,0) + offset;
+            Instantiate(warningUIPrefab, instancePosition, Quaternion.identity, selfPlayerController.selfInterface.transform).distanceText.text = ((int)distanceVector.magnitude).ToString()+"ly";
             selfPlayerController.playerAnimator.SetBool("Is_foundTarget", true);
             selfPlayerController.aiController.targetCharacter = collision.GetComponent<MothershipController>();
             selfPlayerController.aiController.targetPosition = collision.transform.position;
