@@ -104,7 +104,7 @@ public class CharacterController : MonoBehaviourPunCallbacks, IPunObservable
     [PunRPC]
     public virtual void RpcCharacterChange(ExitGames.Client.Photon.Hashtable changedProps)
     {
-        hp = changedProps.ContainsKey("Hp") ? (float)changedProps["Hp"] : (float)hp;
+        hp = changedProps.ContainsKey("Hp") ? (float)changedProps["Hp"] : hp;
         selfPlayer = changedProps.ContainsKey("SelfPlayer") ? changedProps["SelfPlayer"] : selfPlayer;
 
         if (changedProps.ContainsKey("SpriteName"))

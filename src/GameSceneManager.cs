@@ -105,9 +105,7 @@ public class GameSceneManager : MonoBehaviourPunCallbacks
             {
                 Vector2 pos = UnityEngine.Random.insideUnitCircle * UnityEngine.Random.Range(0, gatekeeperController.cameraRange);
 
-                Vector3 v3 = new Vector3(pos.x, pos.y, 0);
-
-                PhotonNetwork.Instantiate("Planet", v3, Quaternion.identity, 0).GetComponent<PlanetController>();
+                PhotonNetwork.Instantiate("Planet", new Vector3(pos.x, pos.y, 0), Quaternion.identity, 0);
             }
         }
 

@@ -57,8 +57,8 @@ public class PlanetController : MonoBehaviourPunCallbacks, IPunObservable
     {
         if (photonView.IsMine)
         {
-            planetAnimator.SetBool("DestroyMode", (hp <= 0) ? true : false);
-            planetAnimator.SetBool("WarningMode", (defendArmy > 0) ? true : false);
+            planetAnimator.SetBool("DestroyMode", hp <= 0);
+            planetAnimator.SetBool("WarningMode", defendArmy > 0);
             object powerfulOwner = null;
             float maxPower = 0f, sumPower = 0f;
             foreach (KeyValuePair<object, float> pairPower in ownerPowerNumber)
@@ -87,7 +87,7 @@ public class PlanetController : MonoBehaviourPunCallbacks, IPunObservable
             if (selfPlayerController != null) { selfPlayerController = null; }
         }
 
-        hpBar.transform.localScale = new Vector3((float)hp / (float)hpMax, 1f, 1f);
+        hpBar.transform.localScale = new Vector3((float)hp / hpMax, 1f, 1f);
 
         if (PlayerController.playerPair[PhotonNetwork.LocalPlayer].targetPlanet == this)
         {
@@ -114,8 +114,7 @@ public class PlanetController : MonoBehaviourPunCallbacks, IPunObservable
                 PlayerController.playerPair[ownerPlayer].metalCount += mineCount;
                 if (ownerPlayer is Player)
                 {
-                    Player AddingResoresPlayer = ownerPlayer as Player;
-                    Tool.RpcUploadInfo(PlayerController.playerPair[AddingResoresPlayer].photonView, "RpcPlayerChange", "metalCount", PlayerController.playerPair[AddingResoresPlayer].metalCount);
+                    Tool.RpcUploadInfo(PlayerController.playerPair[ownerPlayer].photonView, "RpcPlayerChange", "metalCount", PlayerController.playerPair[ownerPlayer].metalCount);
                 }
 
             }

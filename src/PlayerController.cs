@@ -93,7 +93,7 @@ public class PlayerController : MonoBehaviourPunCallbacks, IPunObservable
 
     public void OnMove(InputAction.CallbackContext callback)
     {
-        this.inputVector = (Vector2)new Vector3(callback.ReadValue<Vector2>().x, callback.ReadValue<Vector2>().y, 0);
+        this.inputVector = callback.ReadValue<Vector2>();
     }
 
     //-----------------------------------------Basic methods------------------------------------- 
@@ -238,7 +238,7 @@ public class PlayerController : MonoBehaviourPunCallbacks, IPunObservable
             {
                 //Refresh hp and hp bar
                 planetHpText.text = "Hp:" + targetPlanet.hp.ToString() + "/" + targetPlanet.hpMax.ToString();
-                planetHpBar.transform.localScale = new Vector3((float)targetPlanet.hp / (float)targetPlanet.hpMax, 1f, 1f);
+                planetHpBar.transform.localScale = new Vector3((float)targetPlanet.hp / targetPlanet.hpMax, 1f, 1f);
 
                 //Refresh metal,gas,nuclear
                 planetMetalCountText.text = "Metal:" + targetPlanet.metalCount.ToString();

@@ -39,7 +39,7 @@ public class ScoutDroneController : CharacterController
             Vector3 offset = 0.3f * Screen.height * Vector3.Normalize(distanceVector);
             Vector3 instancePosition = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0) + offset;
             WarningUIController warningUIInstance = Object.Instantiate(warningUIPrefab, instancePosition, Quaternion.identity, PlayerController.playerPair[photonView.Owner].selfInterface.transform);
-            warningUIInstance.GetComponent<WarningUIController>().distanceText.text = ((int)distanceVector.magnitude).ToString() + "ly";
+            warningUIInstance.distanceText.text = ((int)distanceVector.magnitude).ToString() + "ly";
         }
     }
 

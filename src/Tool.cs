@@ -59,7 +59,7 @@ public class Tool
         Vector2 maxPosB = RectTransformUtility.WorldToScreenPoint(null, cornersB[2]);
         Rect rectB = new Rect(minPosB, maxPosB - minPosB);
 
-        return (rectA).Overlaps(rectB);      
+        return rectA.Overlaps(rectB);      
     }
     public static void CanvasSortOrderExchange(GameObject objectA,GameObject objectB)
     {

@@ -8,7 +8,7 @@ public class WideExplore : SkillTemplate
         base.Start();
         skillEntity = PhotonNetwork.Instantiate("WideExploreCircle", Vector3.zero, Quaternion.identity).GetComponent<SkillEntity>();
         Tool.RpcUploadInfo(skillEntity.photonView, "RpcSkillEntityChange", "SelfPlayer", selfPlayerController.selfPlayer);
-        skillEntity.transform.localScale = skillEntity.transform.localScale * (1 + (level - 1) * 0.5f);
+        skillEntity.transform.localScale *= (1 + (level - 1) * 0.5f);
     }
 
     public override void UseSkill()
