@@ -81,12 +81,12 @@ public class GatekeeperController : CharacterController
             {
                 isControl = false;
                 characterAnimator.SetBool("Is_open", true);
-                StartCoroutine(InvokeFunction());
+                StartCoroutine(CloseGateCountdown());
             }
         }
     }
 
-    IEnumerator InvokeFunction()
+    IEnumerator CloseGateCountdown()
     {
         for (int i = 10; i >= 0; i--)
         {
